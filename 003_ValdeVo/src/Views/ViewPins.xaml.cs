@@ -1,0 +1,103 @@
+using Newtonsoft.Json;
+using PlatformTools.Web;
+using ValdeVo.Bll;
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ValdeVo.Views
+{
+    // Learn more about making custom code visible in the Xamarin.Forms previewer
+    // by visiting https://aka.ms/xamarinforms-previewer
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ViewPins : ContentPage
+    {
+        public ObservableCollection<PinDates> Pins = new ObservableCollection<PinDates>();
+        public ViewPins()
+        {
+            InitializeComponent();
+            ListPins.ItemsSource = Pins;
+        }
+
+        private async void ListPins_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        {
+            var m = e.SelectedItem;
+            if (m == null)
+                return;
+
+            var pin = (PinDates)m;
+
+            // Clearing the selection lets the same group be tapped again; it re-raises this
+            // handler with null, which the check above ignores.
+            ListPins.SelectedItem = null;
+
+            await Navigation.PushAsync(new ViewPin(pin));
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+
+            // Starts the refresh spinner, which raises ListPins_Refreshing, so the list reloads
+            // every time the page appears, including on return from a detail page.
+            ListPins.BeginRefresh();
+
+            BindingContext = TennantApplication.LoggedInUser;
+        }
+
+        private async void ListPins_Refreshing(object sender, EventArgs e)
+        {
+            using (var api = new TennantApi())
+            {
+                try
+                {
+                    var user = TennantApplication.LoggedInUser;
+
+                    var l = await api.GetPinsV2(user);
+
+                    // Reverses the server order in place so that GroupBy, which keeps first-seen
+                    // order, puts the newest groups first; this assumes the server returns oldest
+                    // first.
+                    l.Reverse();
+
+                    // Cleared only after a successful fetch, so a failed request keeps the
+                    // previous list on screen.
+                    Pins.Clear();
+
+                    foreach (var m in l.GroupBy(x => x.Value))
+                    {
+                        var dates = new PinDates(m.Key, m.ToList());
+                        Pins.Add(dates);
+                    }
+                    
+                }
+                catch (TaskCanceledException)
+                {
+                    //Ignore
+                }
+                catch (HttpRequestException ex)
+                {
+                    await DisplayAlert("Error", ex.Message, "Ok");
+                }
+                catch (ConnectionException ex)
+                {
+                    await DisplayAlert("Error", ex.Message, "Ok");
+                }
+
+                // The short pause keeps the spinner visible even when the reply is instant.
+                await Task.Delay(200);
+
+                ListPins.EndRefresh();
+            }
+        }
+
+        private async void Generate_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PushAsync(new GeneratePin());
+        }
+    }
+}
