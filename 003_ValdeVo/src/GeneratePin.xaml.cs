@@ -6,7 +6,7 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using PlatformTools.Web;
+using PeachWebApi;
 
 namespace ValdeVo
 {

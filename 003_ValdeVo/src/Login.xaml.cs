@@ -4,7 +4,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ValdeVo.Bll;
 using System.Net.Http;
-using PlatformTools.Web;
+using PeachWebApi;
 using Xamarin.Essentials;
 
 namespace ValdeVo

@@ -1,233 +1,19 @@
-using PeachPieClient;
-using Plugin.Geolocator;
-using Soteria;
-using ValdeVo.Classes;
 using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Threading.Tasks;
 using Xam.Plugin.TabView;
-using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Maps;
-using Xamarin.Forms.Xaml;
 
 namespace ValdeVo
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainPage : ContentPage
     {
-
-    
-
-        public MainPage()
-        {
-            InitializeComponent();
-
-            if (!CrossGeolocator.Current.IsGeolocationAvailable || !CrossGeolocator.Current.IsGeolocationEnabled)
-            {
-                lblLoc.IsVisible = true;
-                ((Label)lblLoc.Content).Text = "Cannot run without Geolocation ";
-                UpdateLocation.IsEnabled = false;
-            }
-            else
-            {
-               
-                    SoteriaClient.MyLocations = new Xamarin.Forms.Maps.Map();
-                    SoteriaClient.Geolocator = CrossGeolocator.Current;
-
-                    CrossGeolocator.Current.DesiredAccuracy = 200;
-                    CrossGeolocator.Current.AllowsBackgroundUpdates = false;
-                    CrossGeolocator.Current.DesiredAccuracy = 200;
-                    // new TimeSpan(100) is read as 100 ticks of 100 nanoseconds each, so this
-                    // timeout is 10 microseconds, not 100 milliseconds or seconds.
-                    CrossGeolocator.Current.PositionTimeout = new TimeSpan(100);
-
-                    if (CrossGeolocator.Current.IsListening)
-                        CrossGeolocator.Current.StopListeningAsync();
-
-                if (PreferencesAPI.Settings.HasKey("LAST_CHECKPOINT_LOG"))
-                {
-                    DateTime.TryParse(PreferencesAPI.Settings.Get<string>("LAST_CHECKPOINT_LOG", ""), out DateTime dtDate);
-                    {
-                        // The saved checkpoint log only counts if it was written today. From an
-                        // earlier day, the else branch drops all three LAST_CHECKPOINT keys
-                        // together, so none of them outlives the others.
-                        if (dtDate == DateTime.Now.Date)
-                        {
-                            // The log fetch runs off the UI thread so the constructor returns at
-                            // once. Every control and map change below is marshalled back through
-                            // Device.BeginInvokeOnMainThread.
-                            Task.Factory.StartNew(async () =>
-                            {
-                                // The window runs from 00:00:00 to 23:59:59 of the current local
-                                // day, e.g. "2000-01-31 00:00:00" to "2000-01-31 23:59:59",
-                                // matching the same-day check above.
-                                var Res = await SyncAPI.GetData("MemberAccess.php", "getLogs", "SupplierID=" + UserAPI.Supplier.ID + "&EtchID=" + UserAPI.User.ID + "&DateFrom=" + DateTime.Now.ToString("yyyy-MM-dd 00:00:00") + "&DateUntil=" + DateTime.Now.ToString("yyyy-MM-dd 23:59:59"));
-                                // A null reply leaves the map and people list exactly as they
-                                // were, with no message to the user.
-                                if (Res == null)
-                                {
-                                   
-                                    return;
-                                }
-
-                                var Logs = (Newtonsoft.Json.Linq.JObject)Res;
-
-                                // Only RESPONSECODE "0" with a DATA array is treated as success.
-                                // Any other code is ignored silently.
-                                if (Logs != null && Logs["RESPONSECODE"]?.ToString() == "0" && Logs["DATA"] != null)
-                                {
-                                    var Data = ((Newtonsoft.Json.Linq.JArray)(Logs["DATA"]));
-
-                                    Device.BeginInvokeOnMainThread(() =>
-                                    {
-                                        foreach (var l in Data)
-                                        {
-                                            ListPins.ItemsSource = null;
-                                            var People2 = new PeopleMap(l);
-                                            // A person's first appearance is only added to
-                                            // PeopleList (else branch). Pins and checkpoint alerts
-                                            // start from the next matching log entry for the same
-                                            // ID, and only while a last checkpoint ID is stored.
-                                            if (SoteriaClient.PeopleList.Exists(p => p.ID == People2.ID) && PreferencesAPI.Settings.HasKey("LAST_CHECKPOINT_ID"))
-                                            {
-                                                try
-                                                {
-                                                    // Each person's ListPins is created on demand, so an
-                                                    // entry may reach this point with it still null.
-                                                    if (SoteriaClient.PeopleList.Where(p => p.ID == People2.ID).FirstOrDefault().ListPins == null)
-                                                        SoteriaClient.PeopleList.Where(p => p.ID == People2.ID).FirstOrDefault().ListPins = new List<Pin>();
-                                                }
-                                                catch 
-                                                {
-                                                    SoteriaClient.PeopleList.Where(p => p.ID == People2.ID).FirstOrDefault().ListPins = new List<Pin>();
-                                                }
-
-                                                // The label shows the status only when it differs
-                                                // from "IN", e.g. "Ann(OUT)". The mobile line is
-                                                // left out when MOBILE is empty.
-                                                var pin = new Pin
-                                                {
-                                                    Type = PinType.Place,
-                                                    Position = new Position(Double.Parse(People2.LAT), Double.Parse(People2.LON)),
-                                                    Label = (People2.STATUS != "IN") ? People2.NAME + "(" + People2.STATUS + ")" : People2.NAME,
-                                                    Address = "SupplierID: " + People2.SUPPLIERID + (!string.IsNullOrEmpty(People2.MOBILE) ? "\r\nMobile: +" + People2.MOBILE : "") + "\r\nLAT:" + People2.LAT + " \r\nLON: " + People2.LON + "\r\nStatus:" + People2.STATUS,
-                                                    MarkerId = People2.ID
-                                                };
-
-                                                try
-                                                {
-                                                    SoteriaClient.PeopleList.Where(p => p.ID == People2.ID).FirstOrDefault().ListPins.Add(pin);
-                                                    foreach (var pin2 in SoteriaClient.PeopleList.Where(p => p.ID == People2.ID).FirstOrDefault().ListPins)
-                                                    {
-                                                        // A pin is added to the shared map only if none
-                                                        // there already has this person's MarkerId at this
-                                                        // exact position. This keeps repeated syncs from
-                                                        // stacking identical pins.
-                                                        if (!SoteriaClient.MyLocations.Pins.Any(p => Equals(p.MarkerId, People2.ID) && p.Position == new Position(Double.Parse(People2.LAT), Double.Parse(People2.LON))))
-                                                            SoteriaClient.MyLocations.Pins.Add(pin2);
-                                                    }
-                                                }
-                                                catch(Exception ex)
-                                                {
-                                                    // A parse or list failure here is only logged to
-                                                    // debug output. The checkpoint step below still runs
-                                                    // for this person.
-                                                    System.Diagnostics.Debug.WriteLine("UpdateMapPeopleList " + ex);
-                                                }
-
-                                                if (PreferencesAPI.Settings.HasKey("LAST_CHECKPOINT_LABELS"))
-                                                {
-                                                    SoteriaClient.Checkpoints.Clear();
-                                                    // The checkpoint list is rebuilt for every log entry
-                                                    // from the JSON stored under LAST_CHECKPOINT_LABELS.
-                                                    // It reflects the last saved labels, not a fresh
-                                                    // server copy.
-                                                    SoteriaClient.Checkpoints = (System.Collections.Generic.List<ZensatiaSoteriaAPI.Checkpoint>)Newtonsoft.Json.JsonConvert.DeserializeObject(PreferencesAPI.Settings.Get<string>("LAST_CHECKPOINT_LABELS", ""), (typeof(System.Collections.Generic.List<ZensatiaSoteriaAPI.Checkpoint>)));
-
-                                                    // LAT and LON are parsed with the current culture,
-                                                    // so a decimal comma locale reads "1.5" differently
-                                                    // than "1,5".
-                                                    var entrylat = Double.Parse(People2.LAT);
-                                                    var entrylon = Double.Parse(People2.LON);
-
-                                                    Device.BeginInvokeOnMainThread(async () =>
-                                                    {
-                                                        // Only checkpoints with STATUS "OPEN" can raise an
-                                                        // arrival alert or get a circle drawn.
-                                                        foreach (var Checkpoint in SoteriaClient.Checkpoints.Where(c=>c.STATUS=="OPEN"))
-                                                        {
-
-                                                            // The person is treated as a region of radius 0, so
-                                                            // this asks whether the entry point falls inside the
-                                                            // checkpoint's radius. Each matching checkpoint
-                                                            // raises its own alert, awaited one after another.
-                                                            if (GeolocatorAPI.DoRegionsOverlap(Double.Parse(Checkpoint.LAT), Double.Parse(Checkpoint.LON), Double.Parse(Checkpoint.RADIUS), entrylat, entrylon, 0))
-                                                                await Application.Current.MainPage.DisplayAlert("Alert", People2.NAME + " arrived at " + Checkpoint.LABEL, "OK");
-
-                                                            // A circle is drawn only for checkpoints that
-                                                            // already have a map pin with the same label.
-                                                            if (SoteriaClient.MyLocations.Pins.Any(p => p.Label == Checkpoint.LABEL))
-                                                            {
-                                                                var pos2 = new Position(Double.Parse(Checkpoint.LAT), Double.Parse(Checkpoint.LON));
-                                                                var span = new Xamarin.Forms.Maps.MapSpan(pos2, Double.Parse(Checkpoint.RADIUS), Double.Parse(Checkpoint.RADIUS));
-
-                                                                var circle = new Xamarin.Forms.Maps.Circle
-                                                                {
-                                                                    Center = span.Center,
-                                                                    Radius = new Xamarin.Forms.Maps.Distance(283),
-                                                                    StrokeColor = Color.LightYellow,
-                                                                    StrokeWidth = 1,
-                                                                    FillColor = Color.LightYellow,
-                                                                    
-                                                                };
-
-                                                                // An existing circle with the same centre and colour
-                                                                // is replaced rather than duplicated, so repeated
-                                                                // syncs keep one circle per checkpoint.
-                                                                if (SoteriaClient.MyLocations.MapElements.OfType<Xamarin.Forms.Maps.Circle>().Any(c=>c.Center == circle.Center && c.StrokeColor == circle.StrokeColor))
-                                                                {
-                                                                    var elem = SoteriaClient.MyLocations.MapElements.OfType<Xamarin.Forms.Maps.Circle>().Where(c => c.Center == circle.Center && c.StrokeColor == circle.StrokeColor).FirstOrDefault();
-
-                                                                    SoteriaClient.MyLocations.MapElements.Remove(elem);
-
-                                                                    SoteriaClient.MyLocations.MapElements.Add(circle);
-                                                                }
-                                                                else
-                                                                    SoteriaClient.MyLocations.MapElements.Add(circle);
-                                                            }
-                                                        }
-                                                    });
-
-                                                    // Subscribers to "users loaded" get one message per
-                                                    // processed person, and only when checkpoint labels
-                                                    // are stored.
-                                                    MessagingCenter.Send<PeopleMap>(People2, "users loaded");
-                                                }
-                                            }
-                                            else
-                                            {
-                                                // New people are appended without pins. PeopleList
-                                                // must already exist, or the entry is dropped.
-                                                if (People2 != null && SoteriaClient.PeopleList != null) SoteriaClient.PeopleList.Add(People2);
-                                            }
-                                        }
-                                    });
-                                }
-                            });
-                        }
-                        else
-                        {
-                            PreferencesAPI.Settings.Remove("LAST_CHECKPOINT_LOG");
-                            PreferencesAPI.Settings.Remove("LAST_CHECKPOINT_ID");
-                            PreferencesAPI.Settings.Remove("LAST_CHECKPOINT_LABELS");
-                        }
-                    }
-                }
-
-            }
-        }
+        private Frame lblLoc;
+        private Button UpdateLocation, GateQr, BntVerify, Logout, Generate;
+        private Image ImgLogo;
+        private ListView ListPins;
+        private Button BntMultiDays, BtnDoubleMultiDays, BtnExitOnly, BtnCancel;
+        private StackLayout PnlNewPin, PnlNewPin2;
+        private Entry PIN, DAYS;
+        private Button BtnExitOnly2, BtnGenerate2, BtnCancel2;
 
         /// <summary>
         /// The page is built in code. Controls assigned here (lblLoc, UpdateLocation, ListPins,
@@ -368,7 +154,7 @@ namespace ValdeVo
                 BackgroundColor = Color.WhiteSmoke,
                 IsPullToRefreshEnabled = true,
                 HasUnevenRows = true,
-                ItemTemplate = new DataTemplate(LoadDataTemplate)
+                ItemTemplate = CreateOptionTemplate()
             };
 
             var pinsFrame = new Frame
@@ -578,20 +364,6 @@ namespace ValdeVo
                 heightConstraint: Constraint.RelativeToParent(parent => parent.Height));
 
             Content = new StackLayout { Children = { relativeLayout } };
-        }
-
-        public void OnDetail(object sender, EventArgs e)
-        {
-            // The sender must be a Button whose BindingContext is a Map Pin. Any other sender
-            // throws on the cast.
-            MessagingCenter.Send<Xamarin.Forms.Maps.Pin>((Xamarin.Forms.Maps.Pin)((Xamarin.Forms.Button)sender).BindingContext, "open pin details");
-        }
-
-
-        public async void OpenVerify(object sender, EventArgs e)
-        {
-            // The scanner opens modally, so the user must dismiss it to return here.
-            await Navigation.PushModalAsync(new ScannerPage());
         }
     }
 }

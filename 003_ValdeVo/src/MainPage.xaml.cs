@@ -1,5 +1,5 @@
 using PlatformTools.Permissions;
-using PlatformTools.Web;
+using PeachWebApi;
 using ValdeVo.Bll;
 using System;
 using System.Collections.ObjectModel;

@@ -1,6 +1,6 @@
 using ButtonCircle.FormsPlugin.Abstractions;
 using FFImageLoading.Forms;
-using PeachWebApiClient;
+using PeachWebApi;
 using Plugin.Geolocator;
 using PlatformTools.Permissions;
 using QRCoder;
@@ -9,8 +9,6 @@ using SkiaSharp;
 using SkiaSharp.Extended.Svg;
 using SkiaSharp.Views.Forms;
 using ValdeVo.Bll;
-using ValdeVo.Dal;
-using ValdeVo.LookupPicker;
 using ValdeVo.SharePlugin;
 using System;
 using System.IO;

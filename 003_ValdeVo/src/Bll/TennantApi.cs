@@ -16,7 +16,7 @@ namespace ValdeVo.Bll
     {
         private HttpClientHandler handler;
 
-        public TennantApi() : this("https://login.tenant-portal.example/api/TennantApi") { }
+        public TennantApi() : this(Environment.GetEnvironmentVariable("TENNANT_API_URL") ?? "https://login.tenant-portal.example/api/TennantApi") { }
 
         protected TennantApi(string rootUrl) : base(rootUrl)
         {

@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using PlatformTools.Web;
+using PeachWebApi;
 using ValdeVo.Bll;
 using System;
 using System.Collections.ObjectModel;
