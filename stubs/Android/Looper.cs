@@ -24,6 +24,9 @@ namespace Android.OS
 
         public bool IsCurrentThread => Thread.CurrentThread == _thread;
 
+        /// <summary>Raised on the main thread each time the queue runs empty.</summary>
+        public event Action Idle;
+
         /// <summary>True while nothing is queued or running.</summary>
         public bool IsIdle => _queue.Count == 0 && Volatile.Read(ref _busy) == 0;
 
@@ -36,6 +39,11 @@ namespace Android.OS
                 try { item.Callback(item.State); }
                 catch (Exception ex) { lock (Handset.Crashes) Handset.Crashes.Add(ex); }
                 finally { Interlocked.Exchange(ref _busy, 0); }
+                if (_queue.Count == 0)
+                {
+                    try { Idle?.Invoke(); }
+                    catch (Exception ex) { lock (Handset.Crashes) Handset.Crashes.Add(ex); }
+                }
             }
         }
 
