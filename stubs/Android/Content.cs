@@ -58,10 +58,12 @@ namespace Android.Content
     /// <summary>One preferences file, DataDir/shared_prefs/NAME.xml, read and written whole.</summary>
     sealed class SharedPreferences : ISharedPreferences, ISharedPreferencesEditor
     {
-        readonly string _file;
+        readonly string _name;
         readonly Dictionary<string, string> _edits = new Dictionary<string, string>();
 
-        public SharedPreferences(string name) => _file = Path.Combine(Handset.DataDir, "shared_prefs", name + ".xml");
+        public SharedPreferences(string name) => _name = name;
+
+        string _file => Path.Combine(Handset.DataDir, "shared_prefs", _name + ".xml");
 
         Dictionary<string, string> Load() => File.Exists(_file)
             ? XDocument.Load(_file).Root.Elements("string").ToDictionary(e => (string)e.Attribute("name"), e => e.Value)

@@ -37,6 +37,7 @@ namespace Xamarin.Forms.Platform.Android
                 MessagingCenter.Subscribe<Page, AlertArguments>(Subscriber, Page.AlertSignalName, (page, alert) => Alerts.Add(alert));
                 Looper.MainLooper.Idle += Render;
             }
+            _shown?.SendDisappearing();
             App = application;
             _shown = null;
             Alerts.Clear();
