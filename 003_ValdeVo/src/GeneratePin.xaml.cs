@@ -158,6 +158,13 @@ namespace ValdeVo
 			base.OnAppearing();
 			// Not awaited by the base call; the page can be used while the account refreshes.
 			await App.RefreshAccount();
+			try
+			{
+				// Like MainPage, the exit-only button shows only when the tenant's estate has an exit.
+				using (var api = new TennantApi())
+					BtnExitOnly2.IsVisible = await api.HasExit(TennantApplication.LoggedInUser);
+			}
+			catch (Exception) { }
 		}
 	}
 }

@@ -153,7 +153,8 @@ namespace DeviceConsole
                     lines.Add(new Line { Text = $"editor \"{editor.Placeholder}\": {editor.Text}", Type = text => editor.Text = text });
                     return;
                 case Button button:
-                    var name = string.IsNullOrEmpty(button.Text) && button is ButtonCircle.FormsPlugin.Abstractions.CircleButton circle ? circle.Icon : button.Text;
+                    var name = !string.IsNullOrEmpty(button.Text) ? button.Text
+                        : button is ButtonCircle.FormsPlugin.Abstractions.CircleButton circle ? circle.Icon : (button.ImageSource as FileImageSource)?.File;
                     lines.Add(new Line
                     {
                         Text = $"button \"{name}\"{(button.IsEnabled ? "" : " (disabled)")}",

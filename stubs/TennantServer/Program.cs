@@ -15,8 +15,9 @@ public static class Program
     {
         var builder = WebApplication.CreateBuilder(args);
         builder.Logging.SetMinimumLevel(LogLevel.Warning);
-        var app = builder.Build();
         var store = new Store(JsonNode.Parse(File.ReadAllText(dataFile ?? Path.Combine(AppContext.BaseDirectory, "tenants.json"))).AsObject());
+        builder.Services.AddSingleton(store);
+        var app = builder.Build();
         app.MapPost("/api/TennantApi/{method}/", async (string method, HttpRequest request) =>
         {
             var body = await JsonNode.ParseAsync(request.Body);
@@ -28,11 +29,11 @@ public static class Program
 }
 
 /// <summary>The server's data and what each method does with it.</summary>
-class Store(JsonObject data)
+public class Store(JsonObject data)
 {
     readonly Random _random = new();
 
-    JsonArray Table(string name) => data[name]?.AsArray() ?? (JsonArray)(data[name] = new JsonArray());
+    public JsonArray Table(string name) => data[name]?.AsArray() ?? (JsonArray)(data[name] = new JsonArray());
 
     static long Id(JsonNode node, string name) => node?[name]?.GetValue<long>() ?? 0;
 
