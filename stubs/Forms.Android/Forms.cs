@@ -98,7 +98,7 @@ namespace Xamarin.Forms
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) =>
             Task.FromException<Stream>(new NotSupportedException("The device stand-in loads no remote content: " + uri));
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public IIsolatedStorageFile GetUserStoreForApplication() => new AppStorage();
 
         public void OpenUriAction(Uri uri) => Handset.Opened.Add(uri.ToString());
 
@@ -118,5 +118,28 @@ namespace Xamarin.Forms
 
         public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) =>
             new SizeRequest(new Size(Math.Min(100, widthConstraint), Math.Min(40, heightConstraint)));
+    }
+
+    /// <summary>The app's private files (Forms keeps its image cache there), under the device's data folder.</summary>
+    class AppStorage : IIsolatedStorageFile
+    {
+        static string Map(string path) => Path.Combine(Handset.DataDir, "files", path.TrimStart('/'));
+
+        public Task CreateDirectoryAsync(string path)
+        {
+            Directory.CreateDirectory(Map(path));
+            return Task.CompletedTask;
+        }
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Map(path)));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Map(path)));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult<DateTimeOffset>(File.GetLastWriteTimeUtc(Map(path)));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) =>
+            Task.FromResult<Stream>(new FileStream(Map(path), mode, access, share));
     }
 }
