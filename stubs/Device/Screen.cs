@@ -99,8 +99,8 @@ namespace DeviceConsole
                 foreach (var element in controller.GenerateFlyoutGrouping().SelectMany(g => g))
                 {
                     var target = element;
-                    var title = element is MenuItem menuItem ? "menu \"" + menuItem.Text : "flyout \"" + ((BaseShellItem)element).Title;
-                    lines.Add(new Line { Text = title + "\"", Tap = () => controller.OnFlyoutItemSelected(target) });
+                    var title = (element as BaseShellItem)?.Title ?? (element as MenuItem)?.Text;
+                    lines.Add(new Line { Text = $"{(element is IMenuItemController ? "menu" : "flyout")} \"{title}\"", Tap = () => controller.OnFlyoutItemSelected(target) });
                 }
             }
             Walk(page, lines);

@@ -104,7 +104,7 @@ public class Store(JsonObject data)
                     ["UserID"] = Id(body, "TennantID"),
                     ["Type"] = (string)body["Type"],
                     ["Quantity"] = Id(body, "Quantity"),
-                    ["Value"] = code,
+                    ["Value"] = (long)code,
                     ["IsValidated"] = false,
                     ["Expires"] = body["Date"].GetValue<DateTime>().Date.AddDays(Id(body, "Days"))
                 });
