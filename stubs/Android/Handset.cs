@@ -49,14 +49,12 @@ namespace Android
         /// <summary>Exceptions that reached the main loop unhandled.</summary>
         public static readonly List<Exception> Crashes = new List<Exception>();
 
-        public static Activity CurrentActivity { get; private set; }
-
         /// <summary>Resets the phone to a new one with its storage at <paramref name="dataDir"/>.</summary>
         public static void Reset(string dataDir)
         {
             DataDir = dataDir;
             Granted.Clear(); Denied.Clear(); Contacts.Clear(); Dialogs.Clear(); Started.Clear(); Opened.Clear(); Crashes.Clear();
-            Gps = null; CameraTitle = null; _camera = null; CurrentActivity = null;
+            Gps = null; CameraTitle = null; _camera = null;
         }
 
         /// <summary>Starts the activity that the assembly marks as its launcher, as Android starts an app.</summary>
@@ -65,9 +63,9 @@ namespace Android
             var type = app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
             return Looper.MainLooper.RunAsync(() =>
             {
-                CurrentActivity = (Activity)Activator.CreateInstance(type);
-                CurrentActivity.PerformCreate(null);
-                return Task.FromResult(CurrentActivity);
+                var activity = (Activity)Activator.CreateInstance(type);
+                activity.PerformCreate(null);
+                return Task.FromResult(activity);
             });
         }
 

@@ -17,8 +17,6 @@ namespace Android.OS
 
     public static class Environment
     {
-        public const string DirectoryDocuments = "Documents";
-
         /// <summary>A public folder of the phone's shared storage; the phone has it ready.</summary>
         public static Java.IO.File GetExternalStoragePublicDirectory(string type)
         {

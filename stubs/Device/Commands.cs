@@ -40,7 +40,7 @@ namespace DeviceConsole
                     await Looper.MainLooper.RunAsync(() => typed.Type(words.ElementAtOrDefault(2) ?? ""));
                     return null;
                 case "refresh":
-                    return await Looper.MainLooper.RunAsync(() => Task.FromResult(Refresh(PhoneScreen.VisiblePage)) ) ? null : "nothing to refresh";
+                    return await Looper.MainLooper.RunAsync(() => Task.FromResult(Refresh(PhoneScreen.VisiblePage))) ? null : "nothing to refresh";
                 case "back":
                     await Looper.MainLooper.RunAsync(() =>
                     {
