@@ -33,11 +33,12 @@ namespace ValdeVo.Tests
         public async Task ATenantWhoCannotVerifyGetsNoQrCode()
         {
             await using var phone = await Phone.Start("basic@example.com", "secret3");
-            await phone.Post("GetPin", new { TennantID = 3, CompanyID = 2, Date = DateTime.Today, Days = 2, Quantity = 1, Type = "Vehicle" });
+            await phone.Post("GetPin", new { TennantID = 3, CompanyID = 2, Date = DateTime.Today, Days = 1, Quantity = 1, Type = "Vehicle" });
             await phone.Tap("Visitor access");
             await phone.Tap("row:");
             var pin = await phone.Show();
             Assert.Contains("Time left: 1 day", pin);
+            Assert.Contains($"From: {DateTime.Today:yyyy-MM-dd}", pin);
             Assert.DoesNotContain("[image]", pin);
         }
 
@@ -88,6 +89,11 @@ namespace ValdeVo.Tests
             Assert.Equal(3, list.Split('\n').Count(l => l.Contains("row:")));
             var issued = phone.Store.Table("Pins").Last();
             Assert.Equal((2L, until, "Vehicle"), ((long)issued["Quantity"], (DateTime)issued["Expires"], (string)issued["Type"]));
+            Assert.Contains($"row: {(long)issued["Value"]:00000} / Time left: 3 days", list);
+            await phone.Tap($"row: {(long)issued["Value"]:00000}");
+            var pin = await phone.Show();
+            Assert.Contains($"From: {DateTime.Today:yyyy-MM-dd}", pin);
+            Assert.Contains($"To: {until:yyyy-MM-dd} 00:00", pin);
         }
 
         [Fact]

@@ -99,15 +99,16 @@ public class Store(JsonObject data)
                 int code;
                 do code = _random.Next(10000, 100000);
                 while (Table("Pins").Any(p => Id(p, "Value") == code));
-                Add("Pins", new JsonObject
-                {
-                    ["UserID"] = Id(body, "TennantID"),
-                    ["Type"] = (string)body["Type"],
-                    ["Quantity"] = Id(body, "Quantity"),
-                    ["Value"] = (long)code,
-                    ["IsValidated"] = false,
-                    ["Expires"] = body["Date"].GetValue<DateTime>().Date.AddDays(Id(body, "Days"))
-                });
+                for (var day = 1; day <= Id(body, "Days"); day++)
+                    Add("Pins", new JsonObject
+                    {
+                        ["UserID"] = Id(body, "TennantID"),
+                        ["Type"] = (string)body["Type"],
+                        ["Quantity"] = Id(body, "Quantity"),
+                        ["Value"] = (long)code,
+                        ["IsValidated"] = false,
+                        ["Expires"] = body["Date"].GetValue<DateTime>().Date.AddDays(day)
+                    });
                 return Json(JsonValue.Create(code.ToString("00000")));
             case "GetPinsV2":
                 return Json(new JsonArray(Own("Pins", Id(body, "ID"), "UserID").ToArray()));
