@@ -7,4 +7,4 @@ dotnet stubs/TennantServer/bin/Debug/net10.0/TennantServer.dll --urls http://127
 server=$!
 trap 'kill $server 2>/dev/null' EXIT
 until (exec 3<>/dev/tcp/127.0.0.1/5080) 2>/dev/null; do sleep 0.2; done
-TENNANT_API_URL=http://127.0.0.1:5080/api/TennantApi dotnet run --project stubs/Device --no-build
+dotnet run --project stubs/Device --no-build
