@@ -78,6 +78,28 @@ namespace ValdeVo.Tests
             var ex = await Assert.ThrowsAsync<ConnectionException>(() => new EchoApi(new Reply(status, body)).Lookup(new Sample()));
             Assert.Equal(message, ex.Message);
         }
+
+        [Fact]
+        public async Task AnUnreachableServerOrATimeoutThrowsConnectionException()
+        {
+            var refused = new EchoApi(new HttpClientHandler()) { RestUrl = "http://127.0.0.1:1/api/Echo" };
+            var ex = await Assert.ThrowsAsync<ConnectionException>(() => refused.Lookup(new Sample()));
+            Assert.Equal("Failed to make a connection to the server", ex.Message);
+
+            var slow = new EchoApi(new Hang());
+            slow.Client.Timeout = TimeSpan.FromMilliseconds(100);
+            ex = await Assert.ThrowsAsync<ConnectionException>(() => slow.Lookup(new Sample()));
+            Assert.Equal("Operation timedout", ex.Message);
+        }
+    }
+
+    class Hang : HttpMessageHandler
+    {
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            await Task.Delay(Timeout.Infinite, cancellationToken);
+            return null;
+        }
     }
 
     /// <summary>PlatformTools.Droid on a new phone whose storage is a fresh folder.</summary>

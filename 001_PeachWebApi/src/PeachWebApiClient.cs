@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using System;
 using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading.Tasks;
@@ -39,8 +40,10 @@ namespace PeachWebApi
                     return content;
                 case HttpStatusCode.BadRequest:
                     // A 400 reply only surfaces the first server message, and falls back to the
-                    // generic text when the body has none.
-                    ValidationErrors msg = Deserialize<ValidationErrors>(content);
+                    // generic text when the body has none or is not JSON.
+                    ValidationErrors msg = null;
+                    try { msg = Deserialize<ValidationErrors>(content); }
+                    catch (JsonException) { }
                     if (msg?.Errors != null && msg.Errors.Length > 0)
                         throw new ConnectionException(msg.Errors[0]);
                     throw new ConnectionException("Communication Error Occured " + response.StatusCode);
@@ -114,6 +117,17 @@ namespace PeachWebApi
             {
                 throw new ConnectionException(tx, "Operation timedout");
             }
+            catch (TaskCanceledException tx)
+            {
+                // HttpClient reports its own timeout as a cancelled task.
+                throw new ConnectionException(tx, "Operation timedout");
+            }
+            catch (HttpRequestException ex)
+            {
+                throw new ConnectionException(ex, (ex.InnerException as SocketException)?.SocketErrorCode == SocketError.HostNotFound
+                    ? "Connection problems, please verify your connection settings"
+                    : "Failed to make a connection to the server");
+            }
             catch (WebException ex)
             {
                 switch (ex.Status)
@@ -146,6 +160,17 @@ namespace PeachWebApi
             catch (TimeoutException tx)
             {
                 throw new ConnectionException(tx, "Operation timedout");
+            }
+            catch (TaskCanceledException tx)
+            {
+                // HttpClient reports its own timeout as a cancelled task.
+                throw new ConnectionException(tx, "Operation timedout");
+            }
+            catch (HttpRequestException ex)
+            {
+                throw new ConnectionException(ex, (ex.InnerException as SocketException)?.SocketErrorCode == SocketError.HostNotFound
+                    ? "Connection problems, please verify your connection settings"
+                    : "Failed to make a connection to the server");
             }
             catch (WebException ex)
             {
