@@ -75,6 +75,12 @@ namespace ValdeVo.Tests
             Assert.Contains("Please update location", await phone.Show());
             await phone.Tap("Update Location");
             Assert.Contains("map: no region", await phone.Show());
+            await phone.Tap("toolbar \"Save\"");
+            await phone.Do("gps -26.2 28.1");
+            Assert.Contains("!! alert \"Success\": Location Updated", await phone.Show());
+            await phone.Answer("Ok");
+
+            await phone.Tap("Update Location");
             await phone.Do("gps -26.1 28.05");
             Assert.Contains("map: -26.1, 28.05 (100 m)", await phone.Show());
             await phone.Tap("toolbar \"Save\"");

@@ -43,24 +43,26 @@ namespace ValdeVo
                     // MediaPicker signals a cancelled capture by TaskCanceledException, which the
                     // empty catch below absorbs.
                     var result = await MediaPicker.CapturePhotoAsync(new MediaPickerOptions() { Title = "Take a selfie" });
+                    if (result == null)
+                        return;
 
                     MemoryStream mStream = new MemoryStream();
 
-                    await (await result.OpenReadAsync()).CopyToAsync(mStream);
+                    using (var photo = await result.OpenReadAsync())
+                        await photo.CopyToAsync(mStream);
 
                     mStream.Position = 0;
                     TennantApplication.Profile = System.Convert.ToBase64String(mStream.ToArray());
 
-                    // The stream was rewound above, so the image reads the same bytes that were
-                    // encoded; the factory returns this one stream each time, so a second read
-                    // starts where the first ended.
-                    ImgProfile.Source = ImageSource.FromStream(() => mStream);
+                    // The factory builds a fresh stream over the encoded bytes each time, so the
+                    // image can be reloaded any number of times.
+                    ImgProfile.Source = ImageSource.FromStream(() => new MemoryStream(mStream.ToArray()));
                     EnableButtons();
                 }
                 catch (TaskCanceledException) { }
                 catch (Exception)
                 {
-
+                    await DisplayAlert("Error", "Something went wrong, please try again later", "Ok");
                 }
             }
         }
@@ -110,21 +112,24 @@ namespace ValdeVo
                 try
                 {
                     var result = await MediaPicker.CapturePhotoAsync(new MediaPickerOptions() { Title = "Take a photo of your licence or id" });
+                    if (result == null)
+                        return;
 
                     MemoryStream mStream = new MemoryStream();
 
-                    await (await result.OpenReadAsync()).CopyToAsync(mStream);
+                    using (var photo = await result.OpenReadAsync())
+                        await photo.CopyToAsync(mStream);
 
                     mStream.Position = 0;
                     TennantApplication.Licence = System.Convert.ToBase64String(mStream.ToArray());
 
-                    ImgLicence.Source = ImageSource.FromStream(() => mStream);
+                    ImgLicence.Source = ImageSource.FromStream(() => new MemoryStream(mStream.ToArray()));
                     EnableButtons();
                 }
                 catch (TaskCanceledException) { }
                 catch (Exception)
                 {
-
+                    await DisplayAlert("Error", "Something went wrong, please try again later", "Ok");
                 }
             }
         }

@@ -26,10 +26,11 @@ namespace ValdeVo
 								{
 									try
 									{
-										// Reads the cached fix instead of waiting for a new one,
-										// so Save returns at once; if it throws, the catch below
-										// leaves the page open with no alert.
-										position = await CrossGeolocator.Current.GetLastKnownLocationAsync();
+										// Reads the cached fix, so Save returns at once when there
+										// is one, else waits up to five seconds for a fresh fix; if
+										// that fails, the catch below tells the user and leaves the
+										// page open.
+										position = await CrossGeolocator.Current.GetLastKnownLocationAsync() ?? await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(5));
 										// Fixing "." as the separator keeps the link parseable
 										// under cultures that format decimals with a comma; e.g.
 										// 47.5 and 19.04 give ".../place/47.5,19.04" rather than
@@ -40,7 +41,9 @@ namespace ValdeVo
 										await Navigation.PopAsync();
 									}
 									catch (Exception)
-									{}
+									{
+										await DisplayAlert("Error", "Your location could not be found, please try again", "Ok");
+									}
 
 								})
 			});
@@ -53,14 +56,13 @@ namespace ValdeVo
 				VerticalOptions = LayoutOptions.FillAndExpand
 			};
 			ContentLayout.Children.Add(map);
-
-			// Subscribed once per page instance and never removed, while listening starts and
-			// stops with each appearance.
-			CrossGeolocator.Current.PositionChanged += Current_PositionChanged;
 		}
 
 		protected override async void OnAppearing()
 		{
+			// Subscribed while the page shows and removed when it goes, so a closed page is not
+			// kept alive by the shared geolocator.
+			CrossGeolocator.Current.PositionChanged += Current_PositionChanged;
 			try
 			{
 				// Updates arrive at most every second and only after ten metres of movement.
@@ -68,7 +70,8 @@ namespace ValdeVo
 				// Centres on the cached fix first so the map shows something before the slower
 				// fresh fix below, which waits up to five seconds.
 				position = await CrossGeolocator.Current.GetLastKnownLocationAsync();
-				map.MoveToRegion(MapSpan.FromCenterAndRadius(new Xamarin.Forms.Maps.Position(position.Latitude, position.Longitude), Distance.FromMeters(100)));
+				if (position != null)
+					map.MoveToRegion(MapSpan.FromCenterAndRadius(new Xamarin.Forms.Maps.Position(position.Latitude, position.Longitude), Distance.FromMeters(100)));
 				position = await CrossGeolocator.Current.GetPositionAsync(TimeSpan.FromSeconds(5));
 				map.MoveToRegion(MapSpan.FromCenterAndRadius(new Xamarin.Forms.Maps.Position(position.Latitude, position.Longitude), Distance.FromMeters(100)));
 			}
@@ -80,7 +83,7 @@ namespace ValdeVo
 
 		protected override async void OnDisappearing()
 		{
-
+			CrossGeolocator.Current.PositionChanged -= Current_PositionChanged;
 			try
 			{
 				await CrossGeolocator.Current.StopListeningAsync();

@@ -13,10 +13,9 @@ namespace ValdeVo.Models
     public class BaseViewModel : INotifyPropertyChanged, IDisposable
     {
         /// <summary>
-        /// Each read of Api builds a new TennantApi with its own HttpClient; no instance is held by
-        /// the view model.
+        /// One TennantApi, and so one HttpClient, for the view model's life; Dispose releases it.
         /// </summary>
-        public TennantApi Api => new TennantApi();
+        public TennantApi Api { get; } = new TennantApi();
 
         bool isBusy = false;
         public bool IsBusy

@@ -47,6 +47,7 @@ namespace ValdeVo.Models
             }
             catch (Exception)
             {
+                await Application.Current.MainPage.DisplayAlert("Error", "Could not load your notifications, please try again", "Ok");
             }
             finally
             {

@@ -48,6 +48,7 @@ namespace ValdeVo.Views
 				}
 				catch (Exception)
 				{
+					await DisplayAlert("Error", "Could not load the estate issues, please try again", "Ok");
 				}
 			}
 

@@ -37,12 +37,13 @@ namespace ValdeVo.Views
             using (TennantApi api = new TennantApi()) {
                 try {
                     List<TennantSnag> snags = await api.GetSnags(TennantApplication.LoggedInUser);
-                    // Clear only after the fetch succeeds; if GetSnags throws, the exception is
-                    // swallowed and the previously shown snags stay.
+                    // Clear only after the fetch succeeds; if GetSnags throws, the user is told
+                    // and the previously shown snags stay.
                     Snags.Clear();
                     snags.ForEach(Snags.Add);
                 }
                 catch (Exception) {
+                    await DisplayAlert("Error", "Could not load your snags, please try again", "Ok");
                 }
             }
             // Short pause before EndRefresh keeps the spinner visible even when the fetch returns
