@@ -29,17 +29,20 @@ namespace PlatformTools.Droid
          var result = new List<UserContact>();
          // One entry per phone row, so a contact with several numbers appears once per number.
          // Only spaces are removed from numbers; dashes and brackets are kept.
-         if (cursor.MoveToFirst()) {
-            do {
-               result.Add(new UserContact(){ 
-                  Id = cursor.GetLong(cursor.GetColumnIndex(projection[0])),
-                  DisplayName = cursor.GetString(cursor.GetColumnIndex(projection[1])),
-                  PhoneNumber = cursor.GetString(cursor.GetColumnIndex(projection[2])).Replace(" ","")
-               });
-            } while (cursor.MoveToNext());
+         try {
+            if (cursor.MoveToFirst()) {
+               do {
+                  result.Add(new UserContact(){ 
+                     Id = cursor.GetLong(cursor.GetColumnIndex(projection[0])),
+                     DisplayName = cursor.GetString(cursor.GetColumnIndex(projection[1])),
+                     PhoneNumber = cursor.GetString(cursor.GetColumnIndex(projection[2])).Replace(" ","")
+                  });
+               } while (cursor.MoveToNext());
+            }
          }
-
-         cursor.Close();
+         finally {
+            cursor.Close();
+         }
          return Task.FromResult(result);
       }
    }

@@ -82,9 +82,10 @@ namespace PlatformTools.Droid
       [System.Obsolete]
       public void ShowBusy(string title)
       {
-         // Each call creates a new dialog and replaces the field, so HideBusy only reaches the
-         // most recent one. The dialog cannot be cancelled, so the back button does not dismiss
-         // it.
+         // Each call dismisses the dialog shown before and replaces the field, so at most one
+         // is showing and HideBusy reaches it. The dialog cannot be cancelled, so the back button
+         // does not dismiss it.
+         _mDialog?.Dismiss();
          _mDialog = new Android.App.ProgressDialog(Activity);
          _mDialog.SetMessage(title);
          _mDialog.SetCancelable(false);
@@ -94,7 +95,7 @@ namespace PlatformTools.Droid
       [System.Obsolete]
       public void HideBusy()
       {
-         _mDialog?.Hide();
+         _mDialog?.Dismiss();
       }
    }
 }

@@ -77,5 +77,7 @@ namespace Android.App
         }
 
         public void Hide() => Handset.Dialogs.Remove(this);
+
+        public void Dismiss() => Hide();
     }
 }
