@@ -51,7 +51,6 @@ namespace ValdeVo
                     using (var photo = await result.OpenReadAsync())
                         await photo.CopyToAsync(mStream);
 
-                    mStream.Position = 0;
                     TennantApplication.Profile = System.Convert.ToBase64String(mStream.ToArray());
 
                     // The factory builds a fresh stream over the encoded bytes each time, so the
@@ -120,7 +119,6 @@ namespace ValdeVo
                     using (var photo = await result.OpenReadAsync())
                         await photo.CopyToAsync(mStream);
 
-                    mStream.Position = 0;
                     TennantApplication.Licence = System.Convert.ToBase64String(mStream.ToArray());
 
                     ImgLicence.Source = ImageSource.FromStream(() => new MemoryStream(mStream.ToArray()));

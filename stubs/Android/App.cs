@@ -76,8 +76,6 @@ namespace Android.App
                 Handset.Dialogs.Add(this);
         }
 
-        public void Hide() => Handset.Dialogs.Remove(this);
-
-        public void Dismiss() => Hide();
+        public void Dismiss() => Handset.Dialogs.Remove(this);
     }
 }
