@@ -7,10 +7,10 @@ namespace ValdeVo
     public partial class MainPage : ContentPage
     {
         private Frame lblLoc;
-        private Button UpdateLocation, GateQr, BntVerify, Logout, Generate;
+        private Button UpdateLocation, GateQr, BtnVerify, Logout, Generate;
         private Image ImgLogo;
         private ListView ListPins;
-        private Button BntMultiDays, BtnDoubleMultiDays, BtnExitOnly, BtnCancel;
+        private Button BtnMultiDays, BtnDoubleMultiDays, BtnExitOnly, BtnCancel;
         private StackLayout PnlNewPin, PnlNewPin2;
         private Entry PIN, DAYS;
         private Button BtnExitOnly2, BtnGenerate2, BtnCancel2;
@@ -89,14 +89,14 @@ namespace ValdeVo
 
             UpdateLocation = new Button { BackgroundColor = Color.DeepSkyBlue, Text = "Update Location", Style = cleanButton };
             GateQr = new Button { IsVisible = false, BackgroundColor = Color.DeepSkyBlue, Text = "Access by QR Code", Style = cleanButton };
-            BntVerify = new Button { IsVisible = false, BackgroundColor = Color.DeepSkyBlue, Text = "Verify QR Access", Style = cleanButton };
+            BtnVerify = new Button { IsVisible = false, BackgroundColor = Color.DeepSkyBlue, Text = "Verify QR Access", Style = cleanButton };
             Logout = new Button { BackgroundColor = Color.DeepSkyBlue, Text = "Log Out", Style = cleanButton };
 
             var actionsFrame = new Frame
             {
                 Margin = new Thickness(3),
                 HasShadow = true,
-                Content = new StackLayout { Children = { UpdateLocation, GateQr, BntVerify, Logout } }
+                Content = new StackLayout { Children = { UpdateLocation, GateQr, BtnVerify, Logout } }
             };
 
             ImgLogo = new Image
@@ -211,9 +211,9 @@ namespace ValdeVo
             quickGrid.Children.Add(KeyButton("4", 1, 1, OnSelectNumber));
             quickGrid.Children.Add(KeyButton("5", 2, 0, OnSelectNumber));
 
-            BntMultiDays = KeyButton("1 Entry 5 Days", 3, 0, BntMultiDays_Clicked);
-            Grid.SetColumnSpan(BntMultiDays, 2);
-            quickGrid.Children.Add(BntMultiDays);
+            BtnMultiDays = KeyButton("1 Entry 5 Days", 3, 0, BtnMultiDays_Clicked);
+            Grid.SetColumnSpan(BtnMultiDays, 2);
+            quickGrid.Children.Add(BtnMultiDays);
 
             BtnDoubleMultiDays = KeyButton("2 Entries 5 Days", 4, 0, BtnDoubleMultiDays_Clicked);
             Grid.SetColumnSpan(BtnDoubleMultiDays, 2);

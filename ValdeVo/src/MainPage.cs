@@ -36,10 +36,10 @@ namespace ValdeVo
             ListPins.ItemsSource = Pins;
 
             Logout.Clicked += Logout_Clicked;
-            BntVerify.Clicked += BntVerify_Clicked;
+            BtnVerify.Clicked += BtnVerify_Clicked;
         }
 
-        private async void BntVerify_Clicked(object sender, EventArgs e)
+        private async void BtnVerify_Clicked(object sender, EventArgs e)
         {
             await Navigation.PushAsync(new VerifyQRAccessPage());
         } 
@@ -118,17 +118,17 @@ namespace ValdeVo
             BindingContext = TennantApplication.LoggedInUser;
             if (TennantApplication.LoggedInUser.CanVerify && TennantApplication.LoggedInUser.Verified)
             {
-                BntVerify.IsVisible = false;
+                BtnVerify.IsVisible = false;
                 GateQr.IsVisible = true;
             }
             else if (TennantApplication.LoggedInUser.CanVerify && !TennantApplication.LoggedInUser.Verified)
             {
                 GateQr.IsVisible = false;
-                BntVerify.IsVisible = true;
+                BtnVerify.IsVisible = true;
             }
             else
             {
-                BntVerify.IsVisible = false;
+                BtnVerify.IsVisible = false;
             }
             // Triggers ListPins_Refreshing, so pins reload every time the page appears.
             ListPins.BeginRefresh();
@@ -235,7 +235,7 @@ namespace ValdeVo
             PnlNewPin2.IsVisible = false;
         }
 
-        private void BntMultiDays_Clicked(object sender, EventArgs e)
+        private void BtnMultiDays_Clicked(object sender, EventArgs e)
         {
             // Five-day pin, one at a time.
             GeneratePin(5, 1);
