@@ -6,7 +6,7 @@ using Xamarin.Forms.Xaml;
 namespace ValdeVo.Views {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class NewIssuePage : ContentPage {
-		private EstateIssue snag = new EstateIssue();
+		private EstateIssue issue = new EstateIssue();
 		
 		/// <summary>
 		/// LoggedInUser must be set before this page opens.
@@ -14,20 +14,20 @@ namespace ValdeVo.Views {
 		public NewIssuePage() {
 			this.InitializeComponent();
 			Tennant user = TennantApplication.LoggedInUser;
-			snag.CompanyID = user.CompanyID;
-			snag.TennantID = user.ID;
-			snag.DateReported = DateTime.Now;
-			this.BindingContext = snag;
+			issue.CompanyID = user.CompanyID;
+			issue.TennantID = user.ID;
+			issue.DateReported = DateTime.Now;
+			this.BindingContext = issue;
 		}
 		
 		private async void Button_Clicked(object sender, EventArgs e) {
 			try {
 				using (TennantApi api = new TennantApi()) {
-					// On failure snag keeps the typed text, so the tenant can resubmit.
-					snag = await api.ReportEstateIssue(snag);
+					// On failure the issue keeps the typed text, so the tenant can resubmit.
+					issue = await api.ReportEstateIssue(issue);
 					// Title is the reference, e.g. ID 42 reported in March 2024 gives
 					// "EI240300042"; the date part comes from today's date, not DateReported.
-					await DisplayAlert(string.Format("EI{0:yyMM}{1:00000}", DateTime.Today, snag.ID), "Thank you for reporting", "Ok");
+					await DisplayAlert(string.Format("EI{0:yyMM}{1:00000}", DateTime.Today, issue.ID), "Thank you for reporting", "Ok");
 					await Navigation.PopAsync();
 				}
 			} catch (Exception) {

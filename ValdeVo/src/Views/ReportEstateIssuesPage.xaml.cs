@@ -10,16 +10,16 @@ namespace ValdeVo.Views
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class ReportEstateIssuesPage : ContentPage
 	{
-		public ObservableCollection<EstateIssue> Snags = new ObservableCollection<EstateIssue>();
+		public ObservableCollection<EstateIssue> Issues = new ObservableCollection<EstateIssue>();
 
 		public ReportEstateIssuesPage()
 		{
 			InitializeComponent();
 			// The list stays bound to this instance, so refill it rather than replace it.
-			ListSnags.ItemsSource = Snags;
+			ListIssues.ItemsSource = Issues;
 		}
 
-		async void tbiSnag_Clicked(object sender, EventArgs e)
+		async void tbiIssue_Clicked(object sender, EventArgs e)
 		{
 			await Navigation.PushAsync(new NewIssuePage());
 		}
@@ -29,10 +29,10 @@ namespace ValdeVo.Views
 			base.OnAppearing();
 			// BeginRefresh raises Refreshing, which does the load, so the list also reloads when
 			// returning from the new issue form.
-			ListSnags.BeginRefresh();
+			ListIssues.BeginRefresh();
 		}
 
-		async void ListSnags_Refreshing(object sender, EventArgs e)
+		async void ListIssues_Refreshing(object sender, EventArgs e)
 		{
 			using (var api = new TennantApi())
 			{
@@ -42,9 +42,9 @@ namespace ValdeVo.Views
 
 					// Clearing only after the call returns keeps the previous items on screen if
 					// the request throws.
-					Snags.Clear();
+					Issues.Clear();
 
-					results.ForEach(Snags.Add);
+					results.ForEach(Issues.Add);
 				}
 				catch (Exception)
 				{
@@ -56,7 +56,7 @@ namespace ValdeVo.Views
 			//if the http call is too fast, the animation looks buggy
 			await Task.Delay(300);
 
-			ListSnags.EndRefresh();
+			ListIssues.EndRefresh();
 		}
 	}
 }
