@@ -19,7 +19,7 @@ namespace ValdeVo.Templates
         /// <summary>
         /// Backing BindableProperty for the <see cref="Text"/> property.
         /// </summary>
-        public static readonly BindableProperty TitleProperty =
+        public static readonly BindableProperty TextProperty =
             BindableProperty.Create("Text", typeof(string), typeof(FAButton), default(string), BindingMode.OneWay);
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace ValdeVo.Templates
         /// <summary>
         /// Public value of the text showed in the button
         /// </summary>
-        public string Text { get { return (string)GetValue(TitleProperty); } set { SetValue(TitleProperty, value); } }
+        public string Text { get { return (string)GetValue(TextProperty); } set { SetValue(TextProperty, value); } }
         /// <summary>
         /// Public value of the font awesome used into the button
         /// </summary>
@@ -49,12 +49,12 @@ namespace ValdeVo.Templates
         {
             // The sender is the Frame because the tap recognizer is attached to it in the XAML;
             // moving the recognizer breaks this cast.
-            var animation = (Frame)sender;
-            await animation.FadeTo(0.5, 250);
+            var frame = (Frame)sender;
+            await frame.FadeTo(0.5, 250);
             // Runs only after the 250 ms fade to half opacity; if a handler throws, the opacity is
             // not restored.
             Clicked?.Invoke(this, e);
-            await animation.FadeTo(1, 250);
+            await frame.FadeTo(1, 250);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace ValdeVo.Templates
         /// <summary>
         /// Registered under the name "Text" to match the Text property that wraps it.
         /// </summary>
-        public static readonly BindableProperty TitleProperty = BindableProperty.Create(
+        public static readonly BindableProperty TextProperty = BindableProperty.Create(
             "Text", typeof(string), typeof(FAIconButton), null, Xamarin.Forms.BindingMode.TwoWay
         );
         public static readonly BindableProperty SourceProperty = BindableProperty.Create(
@@ -31,12 +31,12 @@ namespace ValdeVo.Templates
         {
             get
             {
-                return (string)GetValue(TitleProperty);
+                return (string)GetValue(TextProperty);
             }
 
             set
             {
-                SetValue(TitleProperty, value);
+                SetValue(TextProperty, value);
             }
 
         }

@@ -11,10 +11,10 @@ namespace ValdeVo.Templates
     public partial class IconButton : ContentView
     {
         /// <summary>
-        /// Registered under the name "Text", not "Title", so the XAML binding {Binding Text} and
+        /// Registered under the name "Text", so the XAML binding {Binding Text} and
         /// the Text property resolve to this entry.
         /// </summary>
-        public static readonly BindableProperty TitleProperty = BindableProperty.Create(propertyName: "Text",
+        public static readonly BindableProperty TextProperty = BindableProperty.Create(propertyName: "Text",
                                                             returnType: typeof(string),
                                                             declaringType: typeof(IconButton),
                                                             defaultValue: default(string),
@@ -38,8 +38,8 @@ namespace ValdeVo.Templates
 
         public string Text
         {
-            get { return (string)GetValue(TitleProperty); }
-            set { SetValue(TitleProperty, value); }
+            get { return (string)GetValue(TextProperty); }
+            set { SetValue(TextProperty, value); }
         }
 
         public string Source
