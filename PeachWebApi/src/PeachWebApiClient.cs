@@ -85,10 +85,7 @@ namespace PeachWebApi
 
                 HttpResponseMessage response = await PostAsync(RestUrl + "/" + method + "/", new StringContent(Serialize(parameter), Encoding.UTF8, "application/json"));             
 
-                string content = await Validate(response);
-
-
-                return content;
+                return await Validate(response);
               
             }
             catch (Exception ex)

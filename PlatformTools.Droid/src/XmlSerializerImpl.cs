@@ -11,22 +11,21 @@ namespace PlatformTools.Droid
         {
             // A new serializer is built on every call, and the type must be one that XmlSerializer
             // can handle, such as one with a public parameterless constructor.
-            var s = new XmlSerializer(typeof(T));
+            var serializer = new XmlSerializer(typeof(T));
 
-            var m = new MemoryStream();
-            s.Serialize(m, value);
-            m.Position = 0;
-            var data = m.ToArray();
-            return Encoding.UTF8.GetString(data);
+            var stream = new MemoryStream();
+            serializer.Serialize(stream, value);
+            stream.Position = 0;
+            return Encoding.UTF8.GetString(stream.ToArray());
         }
 
         public T Deserialize<T>(string valueString)
         {
-            var s = new XmlSerializer(typeof(T));
+            var serializer = new XmlSerializer(typeof(T));
             // Assumes UTF-8 text, matching the encoding Serialize uses.
-            var m = new MemoryStream(Encoding.UTF8.GetBytes(valueString));
-            m.Position = 0;
-            return (T)s.Deserialize(m);
+            var stream = new MemoryStream(Encoding.UTF8.GetBytes(valueString));
+            stream.Position = 0;
+            return (T)serializer.Deserialize(stream);
         }
 
     }

@@ -52,7 +52,7 @@ namespace ValdeVo
 
         private void NewQR()
         {
-            var page = new
+            var code = new
             {
                 Type = "Resident",
                 Ticks = DateTime.Now.Ticks,
@@ -63,17 +63,16 @@ namespace ValdeVo
                 IdNumber =TennantApplication.LoggedInUser.IDNumber
             };
 
-            var pageString = JsonConvert.SerializeObject(page);
-            var byteval = this.GenerateQR(pageString);
-            this.Barcode.Source = ImageSource.FromStream(() => new MemoryStream(byteval));
+            var codeJson = JsonConvert.SerializeObject(code);
+            var qrcode = this.GenerateQR(codeJson);
+            this.Barcode.Source = ImageSource.FromStream(() => new MemoryStream(qrcode));
         }
         private byte[] GenerateQR(string codeValue)
         {
             var qrGenerator = new QRCodeGenerator();
             var qrCode = qrGenerator.CreateQrCode(Base64Encode(codeValue), QRCodeGenerator.ECCLevel.L);
             var qrCodeImage = new PngByteQRCode(qrCode);
-            var qrCodeImageAsBitmap = qrCodeImage.GetGraphic(20);
-            return qrCodeImageAsBitmap;
+            return qrCodeImage.GetGraphic(20);
         }
 
         public static string Base64Encode(string plainText)

@@ -118,7 +118,6 @@ namespace ValdeVo
 						Quantity=quantity,
 					});
 					await Navigation.PopModalAsync();
-					var date = DateTime.Today.AddDays(days).AddMinutes(-1);
 					await DisplayAlert("Success", lblValidText.Text, "Ok");
 					// Leaves the page only after the user dismisses the success alert.
 					await Navigation.PopAsync();

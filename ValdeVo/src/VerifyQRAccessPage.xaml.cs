@@ -71,7 +71,6 @@ namespace ValdeVo
             {
                 try
                 {
-                    var properties = TennantApplication.Device;
                     Tennant model = TennantApplication.LoggedInUser;
                     model.Profile = TennantApplication.Profile;
                     model.Licence = TennantApplication.Licence;

@@ -58,8 +58,7 @@ namespace ValdeVo
 			// cost of damage tolerance.
 			QRCodeData qrCodeData = qrGenerator.CreateQrCode(Base64Encode(codeValue), QRCodeGenerator.ECCLevel.L);
 			PngByteQRCode qrCode = new PngByteQRCode(qrCodeData);
-			var imageBytes = qrCode.GetGraphic(20, drawQuietZones: true);
-			return imageBytes;
+			return qrCode.GetGraphic(20, drawQuietZones: true);
 		}
 		public static string Base64Encode(string plainText)
 		{
@@ -84,18 +83,18 @@ namespace ValdeVo
 
 			// The pin key is zero-padded to five digits, so 42 becomes "00042", both in the file
 			// name and in the shared text.
-			var f = Path.Combine(FileSystem.CacheDirectory, $"{Pin.Key:00000}.png");
-			var t = TennantApplication.LoggedInUser;
-			IShare s = DependencyService.Get<IShare>();
+			var filePath = Path.Combine(FileSystem.CacheDirectory, $"{Pin.Key:00000}.png");
+			var tennant = TennantApplication.LoggedInUser;
+			IShare share = DependencyService.Get<IShare>();
 			string unit = "";
-			if (!string.IsNullOrWhiteSpace(t.UnitNo))
+			if (!string.IsNullOrWhiteSpace(tennant.UnitNo))
 			{
-				unit = " - #" + t.UnitNo;
+				unit = " - #" + tennant.UnitNo;
 			}
 			var message = new ShareMessage
 			{
 				Text = $"Upon arrival present ID/DL and your Access Code: {Pin.Key:00000}",
-				Title = $"Good day, you have been invited to visit {t.Estate}{unit} on from {Pin.ValidFrom:yyyy-MM-dd} until {Pin.ValidTo:yyyy-MM-dd HH:mm}."
+				Title = $"Good day, you have been invited to visit {tennant.Estate}{unit} on from {Pin.ValidFrom:yyyy-MM-dd} until {Pin.ValidTo:yyyy-MM-dd HH:mm}."
 			};
 			if (TennantApplication.LongLatUrl != null)
 			{
@@ -106,12 +105,12 @@ namespace ValdeVo
 			{
 				// The PNG is written to the cache folder because the share sheet takes a file path
 				// rather than bytes.
-				File.WriteAllBytes(f, qrcode);
-				message.FilePath = f;
+				File.WriteAllBytes(filePath, qrcode);
+				message.FilePath = filePath;
 			}
 			try
 			{
-				await s.Share(message, new ShareOptions { ChooserTitle = "Share Access Pin" });
+				await share.Share(message, new ShareOptions { ChooserTitle = "Share Access Pin" });
 			}
 			catch (Exception ex)
 			{

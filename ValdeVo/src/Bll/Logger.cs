@@ -57,7 +57,7 @@ namespace ValdeVo.Bll
             }
         }
 
-        public static void LogError(Exception message)
+        public static void LogError(Exception exception)
         {
             if (!enabled)
                 return;
@@ -75,7 +75,7 @@ namespace ValdeVo.Bll
                 {
                     using (var sw = new StreamWriter(f))
                     {
-                        WriteExceptionDetails(message, sw, 0);
+                        WriteExceptionDetails(exception, sw, 0);
                     }
                 }
             }
@@ -83,10 +83,10 @@ namespace ValdeVo.Bll
 
 
         /// <summary>
-        /// Writes exception details to <paramref name="builderToFill"/>, using 
+        /// Writes exception details to <paramref name="writer"/>, using 
         /// <paramref name="level"/> to add indentations.
         /// </summary>
-        private static void WriteExceptionDetails(Exception exception, StreamWriter builderToFill, int level)
+        private static void WriteExceptionDetails(Exception exception, StreamWriter writer, int level)
         {
             // One space of indentation per nesting level: the first inner exception gets one
             // space, the next two.
@@ -94,7 +94,7 @@ namespace ValdeVo.Bll
 
             if (level > 0)
             {
-                builderToFill.WriteLine(indent + "=== INNER EXCEPTION ===");
+                writer.WriteLine(indent + "=== INNER EXCEPTION ===");
             }
 
             // Reads properties by name through reflection; missing or null ones are skipped, and a
@@ -111,7 +111,7 @@ namespace ValdeVo.Bll
                         var propValue = type.GetProperty(prop).GetValue(exception);
                         if (propValue != null)
                         {
-                            builderToFill.Write("{0}{1}: {2}{3}",
+                            writer.Write("{0}{1}: {2}{3}",
                             indent, prop, propValue.ToString(), Environment.NewLine);
                         }
                     }
@@ -122,7 +122,7 @@ namespace ValdeVo.Bll
                 }
             };
 
-            builderToFill.Write("{0}{1}: {2}{3}",
+            writer.Write("{0}{1}: {2}{3}",
                 indent, "Type", exception.GetType().ToString(), Environment.NewLine);
             append("Message");
             append("HResult");
@@ -134,7 +134,7 @@ namespace ValdeVo.Bll
             // Exception.Data entries are written as key = value lines under the same indent.
             foreach (System.Collections.DictionaryEntry de in exception.Data)
             {
-                builderToFill.Write("{0} {1} = {2}{3}",
+                writer.Write("{0} {1} = {2}{3}",
                      indent, de.Key, de.Value, Environment.NewLine);
             }
 
@@ -143,7 +143,7 @@ namespace ValdeVo.Bll
                 // Recurses down the inner exception chain, one level deeper each time.
                 WriteExceptionDetails(
                     exception.InnerException,
-                    builderToFill,
+                    writer,
                     ++level);
             }
         }

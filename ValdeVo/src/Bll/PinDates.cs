@@ -49,17 +49,17 @@ namespace ValdeVo.Bll
                 // Same-day windows report the use count of the last PIN instead of a duration.
                 if (ValidFrom.Date == ValidTo.Date)
                 {
-                    var q = List.LastOrDefault();
-                    if (q.Quantity == 1)
+                    var lastPin = List.LastOrDefault();
+                    if (lastPin.Quantity == 1)
                          return "today only for 1 more time";
 
                     return String.Format("today only for {0} times", List.LastOrDefault().Quantity);
                 }
 
-                var r = ValidTo - ValidFrom;
-                if (r.TotalDays == 1)
-                    return String.Format("Time left: {0} day", r.TotalDays);
-                return String.Format("Time left: {0} days", r.TotalDays);
+                var timeLeft = ValidTo - ValidFrom;
+                if (timeLeft.TotalDays == 1)
+                    return String.Format("Time left: {0} day", timeLeft.TotalDays);
+                return String.Format("Time left: {0} days", timeLeft.TotalDays);
             }
         }
 

@@ -33,14 +33,14 @@ namespace ValdeVo.Views
                 {
                     try
                     {
-                        ChangePasswordModel model1 = new ChangePasswordModel();
-                        model1.Password = model.Password;
+                        ChangePasswordModel changePassword = new ChangePasswordModel();
+                        changePassword.Password = model.Password;
                         // The request carries only the new password and the signed-in user's ID,
                         // taken from TennantApplication.LoggedInUser.
-                        model1.ID = TennantApplication.LoggedInUser.ID;
+                        changePassword.ID = TennantApplication.LoggedInUser.ID;
                         // The returned record replaces the signed-in user, so later pages see the
                         // server's copy.
-                        TennantApplication.LoggedInUser = await api.ChangePassword(model1);
+                        TennantApplication.LoggedInUser = await api.ChangePassword(changePassword);
                         await DisplayAlert("Success", "Password updated successfully", "Ok");
                         // Runs only after the success alert is dismissed; any failure above skips
                         // navigation and the page stays open.

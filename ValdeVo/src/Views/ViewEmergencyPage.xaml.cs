@@ -50,7 +50,7 @@ namespace ValdeVo.Views
             {
                 using (TennantApi api = new TennantApi())
                 {
-                    Emergency e = new Emergency
+                    Emergency emergency = new Emergency
                     {
                         AlertDate = DateTime.Now,
                         Name = TennantApplication.LoggedInUser.Name,
@@ -59,7 +59,7 @@ namespace ValdeVo.Views
                         Type = type
                     };
 
-                    await api.CreateEmergency(e);
+                    await api.CreateEmergency(emergency);
 
                     await DisplayAlert("Success", "Request have been sent to security control room", "Ok");
                 }
@@ -72,10 +72,10 @@ namespace ValdeVo.Views
 
         private async void IconMultiButton_Clicked(object sender, EventArgs e)
         {
-            IconMultiButton mb = (IconMultiButton)sender;
+            IconMultiButton button = (IconMultiButton)sender;
             // Text and Tag come from the tapped button; the cast to string holds because every
             // button in the XAML sets Tag to a string.
-            await Navigation.PushAsync(new ConfirmEmergencyPage(mb.Text, (string)mb.Tag));
+            await Navigation.PushAsync(new ConfirmEmergencyPage(button.Text, (string)button.Tag));
         }
     }
 }

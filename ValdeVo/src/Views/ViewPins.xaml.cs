@@ -25,11 +25,11 @@ namespace ValdeVo.Views
 
         private async void ListPins_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
-            var m = e.SelectedItem;
-            if (m == null)
+            var selected = e.SelectedItem;
+            if (selected == null)
                 return;
 
-            var pin = (PinDates)m;
+            var pin = (PinDates)selected;
 
             // Clearing the selection lets the same group be tapped again; it re-raises this
             // handler with null, which the check above ignores.
@@ -57,20 +57,20 @@ namespace ValdeVo.Views
                 {
                     var user = TennantApplication.LoggedInUser;
 
-                    var l = await api.GetPinsV2(user);
+                    var pins = await api.GetPinsV2(user);
 
                     // Reverses the server order in place so that GroupBy, which keeps first-seen
                     // order, puts the newest groups first; this assumes the server returns oldest
                     // first.
-                    l.Reverse();
+                    pins.Reverse();
 
                     // Cleared only after a successful fetch, so a failed request keeps the
                     // previous list on screen.
                     Pins.Clear();
 
-                    foreach (var m in l.GroupBy(x => x.Value))
+                    foreach (var group in pins.GroupBy(x => x.Value))
                     {
-                        var dates = new PinDates(m.Key, m.ToList());
+                        var dates = new PinDates(group.Key, group.ToList());
                         Pins.Add(dates);
                     }
                     
